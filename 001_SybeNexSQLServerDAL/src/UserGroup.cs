@@ -1,0 +1,86 @@
+#region Using Directives
+using System;
+using System.Data;
+using System.Data.SqlClient;
+
+using SybeNex.IDAL;
+using SybeNex.SQLServerDAL;
+using SybeNex.Model;
+#endregion
+
+namespace SybeNex.SQLServerDAL
+{
+	/// <summary>
+	/// This class implements the processing for UserGroup. It derives from the base IUserGroup interface
+	/// </summary>
+	public class UserGroup:IUserGroup
+	{
+		public UserGroup()
+		{
+		}
+
+		public int Insert(UserGroupInfo oUserGroupInfo)
+		{
+			SQLUtil oSql = new SQLUtil();
+			
+			int iAffected = 0;
+			DateTime dt = new DateTime();
+
+			oSql.AddOutputParameter("@UserGroupID");
+			oSql.AddParameter("@Name", oUserGroupInfo.Name, 50);
+			oSql.AddParameter("@Active", oUserGroupInfo.Active);
+
+			iAffected = Convert.ToInt32(oSql.ExecuteScalarWithReturn("USP_UserGroupInsert", "@UserGroupID", SQLUtil.DatabaseType.SybeNexDB));
+
+			return iAffected;			
+		}
+
+		public UserGroupInfo Get(int userGroupID)
+		{				
+			SQLUtil oSql = new SQLUtil();
+			UserGroupInfo oUserGroupInfo = new UserGroupInfo();
+
+			oSql.AddParameter("@UserGroupID", userGroupID);
+
+			using (SqlDataReader reader = oSql.ExecuteDataReader("USP_UserGroupGet", SQLUtil.DatabaseType.SybeNexDB))
+			{		
+				reader.Read();				
+				try{oUserGroupInfo.UserGroupID = reader.GetInt32(reader.GetOrdinal("UserGroupID")); }catch{}
+				try{oUserGroupInfo.Name = reader.GetString(reader.GetOrdinal("Name")); }catch{}
+				try{oUserGroupInfo.Active = reader.GetBoolean(reader.GetOrdinal("Active")); }catch{}
+			}
+
+			return oUserGroupInfo;
+		}
+
+		public DataSet GetAll()
+		{						
+			DataSet ds= new DataSet();
+
+			SQLUtil oSql = new SQLUtil();
+			ds  = oSql.ExecuteDataSet("USP_UserGroupGetAll", SQLUtil.DatabaseType.SybeNexDB);
+
+			return ds;
+		}
+
+		public void Update(UserGroupInfo oUserGroupInfo)
+		{
+			SQLUtil oSql = new SQLUtil();
+			DateTime dt = new DateTime();
+
+			oSql.AddOutputParameter("@UserGroupID");
+			oSql.AddParameter("@Name", oUserGroupInfo.Name, 50);
+			oSql.AddParameter("@Active", oUserGroupInfo.Active);
+
+			oSql.ExecuteScalar("USP_UserGroupUpdate", SQLUtil.DatabaseType.SybeNexDB);
+
+		}
+
+		public int Delete(int userGroupID)
+		{
+			SQLUtil oSql = new SQLUtil();
+			oSql.AddParameter("@UserGroupID", userGroupID);
+			return oSql.ExecuteNonQuery("USP_UserGroupDelete", SQLUtil.DatabaseType.SybeNexDB);
+		}
+	}
+}
