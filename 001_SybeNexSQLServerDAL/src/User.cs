@@ -26,7 +26,7 @@ namespace SybeNex.SQLServerDAL
 			int iAffected = 0;
 			DateTime dt = new DateTime();
 
-			oSql.AddOutputParameter("@UserName");
+			oSql.AddParameter("@UserName", oUserInfo.UserName, 20);
 			oSql.AddParameter("@Password", oUserInfo.Password, 50);
 			
 			if(oUserInfo.Email!=null && oUserInfo.Email.Length > 0)
@@ -37,7 +37,7 @@ namespace SybeNex.SQLServerDAL
 
 			oSql.AddParameter("@Active", oUserInfo.Active);
 
-			iAffected = Convert.ToInt32(oSql.ExecuteScalarWithReturn("USP_UserInsert", "@UserName", SQLUtil.DatabaseType.SybeNexDB));
+			iAffected = oSql.ExecuteNonQuery("USP_UserInsert", SQLUtil.DatabaseType.SybeNexDB);
 
 			return iAffected;			
 		}
@@ -77,7 +77,7 @@ namespace SybeNex.SQLServerDAL
 			SQLUtil oSql = new SQLUtil();
 			DateTime dt = new DateTime();
 
-			oSql.AddOutputParameter("@UserName");
+			oSql.AddParameter("@UserName", oUserInfo.UserName, 20);
 			oSql.AddParameter("@Password", oUserInfo.Password, 50);
 			
 			if(oUserInfo.Email!=null && oUserInfo.Email.Length > 0)

@@ -68,7 +68,7 @@ namespace SybeNex.SQLServerDAL
 			SQLUtil oSql = new SQLUtil();
 			DateTime dt = new DateTime();
 
-			oSql.AddOutputParameter("@UserGroupID");
+			oSql.AddParameter("@UserGroupID", oUserGroupInfo.UserGroupID);
 			oSql.AddParameter("@Name", oUserGroupInfo.Name, 50);
 			oSql.AddParameter("@Active", oUserGroupInfo.Active);
 
