@@ -185,17 +185,14 @@ namespace SybeNex.Stubs
 					rows.Add(Row(columns, oKey, values));
 					if(bGroup)
 					{
-						MemoryStream oValue = new MemoryStream();
-						BinaryWriter v = new BinaryWriter(oValue);
-						v.Write((ushort)names.IndexOf("@UserGroupID"));
-						BVarChar(v, "@UserGroupID");
-						v.Write((byte)1);
-						v.Write(0);
-						v.Write((ushort)1);
-						TypeInfo(v, "@UserGroupID:v100");
-						Value(v, "@UserGroupID:v100", oKey.ToString());
 						w.Write((byte)0xAC);
-						w.Write(oValue.ToArray());
+						w.Write((ushort)names.IndexOf("@UserGroupID"));
+						BVarChar(w, "@UserGroupID");
+						w.Write((byte)1);
+						w.Write(0);
+						w.Write((ushort)1);
+						TypeInfo(w, "@UserGroupID:v100");
+						Value(w, "@UserGroupID:v100", oKey.ToString());
 					}
 					Done(w, 0xFE, 0x10, 1);
 					return;
