@@ -51,7 +51,8 @@ namespace SybeNex.SQLServerDAL
 			
 			using (SqlDataReader reader = oSql.ExecuteDataReader("USP_UserGet", SQLUtil.DatabaseType.SybeNexDB))
 			{		
-				reader.Read();				
+				if(!reader.Read())
+					return null;
 				try{oUserInfo.UserName = reader.GetString(reader.GetOrdinal("UserName")); }catch{}
 				try{oUserInfo.Password = reader.GetString(reader.GetOrdinal("Password")); }catch{}
 				try{oUserInfo.Email = reader.GetString(reader.GetOrdinal("Email")); }catch{}								

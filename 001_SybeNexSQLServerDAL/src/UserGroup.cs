@@ -44,7 +44,8 @@ namespace SybeNex.SQLServerDAL
 
 			using (SqlDataReader reader = oSql.ExecuteDataReader("USP_UserGroupGet", SQLUtil.DatabaseType.SybeNexDB))
 			{		
-				reader.Read();				
+				if(!reader.Read())
+					return null;
 				try{oUserGroupInfo.UserGroupID = reader.GetInt32(reader.GetOrdinal("UserGroupID")); }catch{}
 				try{oUserGroupInfo.Name = reader.GetString(reader.GetOrdinal("Name")); }catch{}
 				try{oUserGroupInfo.Active = reader.GetBoolean(reader.GetOrdinal("Active")); }catch{}

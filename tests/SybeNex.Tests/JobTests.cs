@@ -59,7 +59,7 @@ namespace SybeNex.Tests
 			int iID = oUserGroup.Insert(new UserGroupInfo { Name = "Gone", Active = true });
 			Assert.Equal(1, oUserGroup.Delete(iID));
 			Assert.Equal(0, oUserGroup.Delete(iID));
-			Assert.Null(oUserGroup.Get(iID).Name);
+			Assert.Null(oUserGroup.Get(iID));
 		}
 
 		[Fact]
@@ -96,7 +96,7 @@ namespace SybeNex.Tests
 			oUser.Insert(new UserInfo { UserName = "dave", Password = "secret", Active = true });
 			Assert.Equal(1, oUser.Delete("dave"));
 			Assert.Equal(0, oUser.Delete("dave"));
-			Assert.Null(oUser.Get("dave").UserName);
+			Assert.Null(oUser.Get("dave"));
 		}
 
 		[Fact]
