@@ -1,4 +1,4 @@
--- SybeNexDB: the two tables and the ten stored procedures that 001_SybeNexSQLServerDAL calls
+-- SybeNexDB: the two tables and the ten stored procedures that SybeNexSQLServerDAL calls
 CREATE DATABASE SybeNexDB
 GO
 USE SybeNexDB
