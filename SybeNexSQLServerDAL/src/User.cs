@@ -22,9 +22,6 @@ namespace SybeNex.SQLServerDAL
 		public int Insert(UserInfo oUserInfo)
 		{
 			SQLUtil oSql = new SQLUtil();
-			
-			int iAffected = 0;
-			DateTime dt = new DateTime();
 
 			oSql.AddParameter("@UserName", oUserInfo.UserName, 20);
 			oSql.AddParameter("@Password", oUserInfo.Password, 50);
@@ -37,9 +34,7 @@ namespace SybeNex.SQLServerDAL
 
 			oSql.AddParameter("@Active", oUserInfo.Active);
 
-			iAffected = oSql.ExecuteNonQuery("USP_UserInsert", SQLUtil.DatabaseType.SybeNexDB);
-
-			return iAffected;			
+			return oSql.ExecuteNonQuery("USP_UserInsert", SQLUtil.DatabaseType.SybeNexDB);
 		}
 
 		public UserInfo Get(string userName)
@@ -65,18 +60,13 @@ namespace SybeNex.SQLServerDAL
 
 		public DataSet GetAll()
 		{						
-			DataSet ds= new DataSet();
-
 			SQLUtil oSql = new SQLUtil();
-			ds  = oSql.ExecuteDataSet("USP_UserGetAll", SQLUtil.DatabaseType.SybeNexDB);
-
-			return ds;
+			return oSql.ExecuteDataSet("USP_UserGetAll", SQLUtil.DatabaseType.SybeNexDB);
 		}
 
 		public void Update(UserInfo oUserInfo)
 		{
 			SQLUtil oSql = new SQLUtil();
-			DateTime dt = new DateTime();
 
 			oSql.AddParameter("@UserName", oUserInfo.UserName, 20);
 			oSql.AddParameter("@Password", oUserInfo.Password, 50);

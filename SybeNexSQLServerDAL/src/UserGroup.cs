@@ -22,17 +22,12 @@ namespace SybeNex.SQLServerDAL
 		public int Insert(UserGroupInfo oUserGroupInfo)
 		{
 			SQLUtil oSql = new SQLUtil();
-			
-			int iAffected = 0;
-			DateTime dt = new DateTime();
 
 			oSql.AddOutputParameter("@UserGroupID");
 			oSql.AddParameter("@Name", oUserGroupInfo.Name, 50);
 			oSql.AddParameter("@Active", oUserGroupInfo.Active);
 
-			iAffected = Convert.ToInt32(oSql.ExecuteScalarWithReturn("USP_UserGroupInsert", "@UserGroupID", SQLUtil.DatabaseType.SybeNexDB));
-
-			return iAffected;			
+			return Convert.ToInt32(oSql.ExecuteScalarWithReturn("USP_UserGroupInsert", "@UserGroupID", SQLUtil.DatabaseType.SybeNexDB));
 		}
 
 		public UserGroupInfo Get(int userGroupID)
@@ -56,18 +51,13 @@ namespace SybeNex.SQLServerDAL
 
 		public DataSet GetAll()
 		{						
-			DataSet ds= new DataSet();
-
 			SQLUtil oSql = new SQLUtil();
-			ds  = oSql.ExecuteDataSet("USP_UserGroupGetAll", SQLUtil.DatabaseType.SybeNexDB);
-
-			return ds;
+			return oSql.ExecuteDataSet("USP_UserGroupGetAll", SQLUtil.DatabaseType.SybeNexDB);
 		}
 
 		public void Update(UserGroupInfo oUserGroupInfo)
 		{
 			SQLUtil oSql = new SQLUtil();
-			DateTime dt = new DateTime();
 
 			oSql.AddParameter("@UserGroupID", oUserGroupInfo.UserGroupID);
 			oSql.AddParameter("@Name", oUserGroupInfo.Name, 50);
